@@ -1,0 +1,15 @@
+namespace TimeLapse__
+{
+    public enum Direction
+    {
+        Clockwise,
+        AntiClockwise
+    }
+
+    public enum Orientation
+    {
+        Circle,
+        Arc,
+        Rotate
+    }
+}
