@@ -16,8 +16,8 @@ namespace TimeLapse__
         {
             string tmp = Path.GetDirectoryName(Application.ExecutablePath);
 
-            if (!tmp.EndsWith("\\"))
-                tmp += "\\";
+            if (!tmp.EndsWith(Path.DirectorySeparatorChar.ToString()))
+                tmp += Path.DirectorySeparatorChar;
 
             return tmp;
         }
@@ -28,12 +28,12 @@ namespace TimeLapse__
             procexited = false;
             Process proc = new Process();
 
-            proc.StartInfo.FileName =getRootPath() + "ffmpeg\\bin\\Astroconv_JPGsToH264.bat";
+            proc.StartInfo.FileName =Path.Combine(getRootPath(), "ffmpeg", "bin", "Astroconv_JPGsToH264.bat");
             proc.StartInfo.Arguments =bit + " "+ pathfilename+" "+framepersecond+" " + outputfile;
 
             proc.StartInfo.UseShellExecute = false;
             proc.StartInfo.CreateNoWindow = true;
-            proc.StartInfo.WorkingDirectory = getRootPath() +"ffmpeg\\bin\\";
+            proc.StartInfo.WorkingDirectory = Path.Combine(getRootPath(), "ffmpeg", "bin");
             proc.StartInfo.RedirectStandardOutput = true;
             proc.StartInfo.RedirectStandardError = true;
             proc.EnableRaisingEvents = true;
@@ -69,12 +69,12 @@ namespace TimeLapse__
             procexited = false;
             Process proc = new Process();
 
-            proc.StartInfo.FileName =getRootPath() + "ffmpeg\\bin\\Astroconv_VideoToPNG.bat";
+            proc.StartInfo.FileName =Path.Combine(getRootPath(), "ffmpeg", "bin", "Astroconv_VideoToPNG.bat");
             proc.StartInfo.Arguments = bit + " " + videoFileName + " " + outputfile + " 25";
 
             proc.StartInfo.UseShellExecute = false;
             proc.StartInfo.CreateNoWindow = true;
-            proc.StartInfo.WorkingDirectory = getRootPath() + "ffmpeg\\bin\\";
+            proc.StartInfo.WorkingDirectory = Path.Combine(getRootPath(), "ffmpeg", "bin");
             proc.StartInfo.RedirectStandardOutput = true;
             proc.StartInfo.RedirectStandardError = true;
             proc.EnableRaisingEvents = true;

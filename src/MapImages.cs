@@ -243,19 +243,19 @@ namespace TimeLapse__
         public void makeCopy()
         {
             undoCounter++;
-            serialize(General.getRootPath() + @"temp\undo\" + undoCounter.ToString("00000"));
+            serialize(Path.Combine(General.getRootPath(), "temp", "undo", undoCounter.ToString("00000")));
         }
         public void makeCopyRedo()
         {
             redoCounter++;
-            serialize(General.getRootPath() + @"temp\redo\" + redoCounter.ToString("00000"));
+            serialize(Path.Combine(General.getRootPath(), "temp", "redo", redoCounter.ToString("00000")));
         }
         public void Undo()
         {
             if (undoCounter > 0)
             {
                 makeCopyRedo();
-                string filename = General.getRootPath() + @"temp\undo\" + undoCounter.ToString("00000");
+                string filename = Path.Combine(General.getRootPath(), "temp", "undo", undoCounter.ToString("00000"));
                 deserialize(filename);
                 File.Delete(filename);
                 undoCounter--;
@@ -267,7 +267,7 @@ namespace TimeLapse__
             if (redoCounter > 0)
             {
                 makeCopy();
-                string filename = General.getRootPath() + @"temp\redo\" + redoCounter.ToString("00000");
+                string filename = Path.Combine(General.getRootPath(), "temp", "redo", redoCounter.ToString("00000"));
                 deserialize(filename);
                 File.Delete(filename);
                 redoCounter--;

@@ -131,7 +131,7 @@ namespace TimeLapse__
                     float F = 2 * lenText / b / text.Length; // front
                     float m;
 
-                    if (textDirection == Direction.Left)
+                    if (textDirection == Direction.Clockwise)
                     {
                         for (int i = 0; i < text.Length; i++)
                         {
@@ -162,7 +162,7 @@ namespace TimeLapse__
 
                 case Orientation.Circle:
 
-                    if (textDirection == Direction.Left)
+                    if (textDirection == Direction.Clockwise)
                     {
                         for (int i = 0; i < text.Length; i++)
                         {

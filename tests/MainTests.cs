@@ -1,0 +1,31 @@
+namespace TimeLapse__.Tests
+{
+    using System.IO;
+    using System.Linq;
+    using System.Threading;
+    using System.Windows.Forms;
+    using Xunit;
+
+    public class MainTests
+    {
+        [Fact]
+        public void StartMakesTheUndoFoldersAndLogsLinesFromOtherThreads()
+        {
+            if (Directory.Exists(Path.Combine(General.getRootPath(), "temp")))
+                Directory.Delete(Path.Combine(General.getRootPath(), "temp"), true);
+            using (Main main = new Main())
+            {
+                main.Show();
+                Assert.True(Directory.Exists(Path.Combine(General.getRootPath(), "temp", "undo")));
+                Assert.True(Directory.Exists(Path.Combine(General.getRootPath(), "temp", "redo")));
+
+                Thread worker = new Thread(() => { main.updateText(null); main.updateText("frame= 25"); });
+                worker.Start();
+                TextBox log = main.Controls.OfType<TextBox>().Single();
+                while (worker.IsAlive)
+                    Application.DoEvents();
+                Assert.Contains("frame= 25", log.Text);
+            }
+        }
+    }
+}
