@@ -121,6 +121,10 @@ namespace TimeLapse__
 
         private void evMouseClick(object sender, MouseEventArgs e)
         {
+            if ((parent != null ? parent : this).Selected)
+                deselect();
+            else
+                select();
         }
 
         public int FixY
@@ -181,7 +185,7 @@ namespace TimeLapse__
                         this.Image = parent.Image;
                     }
                     else
-                        this.Image = null;
+                        parent.Image = this.Image = null;
                     parent.Selected = false;
                 }
             }
@@ -438,7 +442,7 @@ namespace TimeLapse__
             info.AddValue("finalAngle", finalAngle);
         }
 
-        public TimePicture(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext ctxt) //restruct the data
+        public TimePicture(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext ctxt) : this() //restruct the data
         {
             this.FileName = (string)info.GetValue("FileName", typeof(string));
             this.origImage = (Bitmap)info.GetValue("origImage", typeof(Bitmap));

@@ -1,0 +1,161 @@
+namespace TimeLapse__.Tests
+{
+    using System.Drawing;
+    using System.IO;
+    using System.Linq;
+    using System.Reflection;
+    using System.Windows.Forms;
+    using Xunit;
+
+    public class GridTests
+    {
+        internal static string[] makePictures(string folder, params Color[] colors)
+        {
+            Directory.CreateDirectory(folder);
+            string[] files = new string[colors.Length];
+            for (int i = 0; i < colors.Length; i++)
+            {
+                files[i] = Path.Combine(folder, "p" + (i + 1) + ".png");
+                using (Bitmap bmp = new Bitmap(64, 48))
+                {
+                    using (Graphics g = Graphics.FromImage(bmp))
+                        g.Clear(colors[i]);
+                    bmp.Save(files[i]);
+                }
+            }
+            return files;
+        }
+
+        internal static void click(Control control)
+        {
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+        }
+
+        /// <summary>
+        /// the grid as one line a layer: the file name of each cell, "-" where empty; checks that Row and Column are the place
+        /// </summary>
+        static string[] grid(Main main)
+        {
+            MapImages map = main.mapImages;
+            return Enumerable.Range(0, map.getNumRow()).Select(r => string.Join(" ", map.getRow(r).cells.Select((pic, c) =>
+            {
+                Assert.Equal(r, pic.Row);
+                Assert.Equal(c, pic.Column);
+                return pic.FileName == null ? "-" : Path.GetFileNameWithoutExtension(pic.FileName);
+            }))).ToArray();
+        }
+
+        static string empty(int columns)
+        {
+            return string.Join(" ", Enumerable.Repeat("-", columns));
+        }
+
+        string[] pictures = makePictures(Path.Combine(General.getRootPath(), "pictures"), Color.Red, Color.Green, Color.Blue, Color.Yellow);
+
+        [Fact]
+        public void ComposeAndEditTheGrid()
+        {
+            using (Main main = new Main())
+            {
+                Assert.Equal(new[] { empty(10), empty(10), empty(10) }, grid(main));
+
+                click(main.mapImages.getPic(8, 1));
+                main.addPictures(pictures);
+                Assert.Equal(new[] { empty(12), empty(8) + " p1 p2 p3 p4", empty(12) }, grid(main));
+
+                click(main.mapImages.getPic(8, 1));
+                main.removePicture();
+                Assert.Equal(new[] { empty(11), empty(8) + " p2 p3 p4", empty(11) }, grid(main));
+
+                click(main.mapImages.getPic(8, 1));
+                main.duplicatePicture();
+                Assert.Equal(new[] { empty(12), empty(8) + " p2 p2 p3 p4", empty(12) }, grid(main));
+
+                main.insertLayer();
+                Assert.Equal(new[] { empty(12), empty(12), empty(8) + " p2 p2 p3 p4", empty(12) }, grid(main));
+
+                main.moveLayer(-1);
+                main.moveLayer(-1);
+                Assert.Equal(new[] { empty(8) + " p2 p2 p3 p4", empty(12), empty(12), empty(12) }, grid(main));
+
+                main.deleteLayer();
+                Assert.All(grid(main), row => Assert.Equal(empty(12), row));
+            }
+        }
+
+        [Fact]
+        public void UndoThenRedoGiveBackEachState()
+        {
+            using (Main main = new Main())
+            {
+                string[] start = grid(main);
+                click(main.mapImages.getPic(0, 0));
+                main.addPictures(pictures.Take(2).ToArray());
+                string[] added = grid(main);
+                click(main.mapImages.getPic(0, 0));
+                main.removePicture();
+                string[] removed = grid(main);
+
+                main.undo();
+                Assert.Equal(added, grid(main));
+                main.undo();
+                Assert.Equal(start, grid(main));
+                main.redo();
+                Assert.Equal(added, grid(main));
+                main.redo();
+                Assert.Equal(removed, grid(main));
+            }
+        }
+
+        [Fact]
+        public void ClickSelectsACellRestoredByUndoAndThePreviewShowsIt()
+        {
+            using (Main main = new Main())
+            {
+                click(main.mapImages.getPic(0, 0));
+                main.addPictures(pictures.Take(1).ToArray());
+                main.undo();
+                main.redo();
+
+                TimePicture restored = main.mapImages.getPic(0, 0);
+                click(restored);
+                Assert.True(restored.Selected);
+                Assert.Equal(pictures[0], main.preview.FileName);
+
+                click(main.preview);
+                Assert.False(restored.Selected);
+                Assert.Same(restored.origImage, restored.Image);
+
+                TimePicture empty = main.mapImages.getPic(1, 0);
+                click(empty);
+                click(main.preview);
+                Assert.False(empty.Selected);
+                Assert.Null(empty.Image);
+            }
+        }
+
+        [Fact]
+        public void SaveThenOpenGiveBackThePicturesAndTheirOpacity()
+        {
+            string project = Path.Combine(General.getRootPath(), "project.tlp");
+            using (Main main = new Main())
+            {
+                click(main.mapImages.getPic(2, 0));
+                main.addPictures(pictures.Take(2).ToArray());
+                click(main.mapImages.getPic(3, 0));
+                main.setOpacity(100);
+                string[] saved = grid(main);
+                main.saveProject(project);
+
+                main.newProject();
+                main.openProject(project);
+                Assert.Equal(saved, grid(main));
+                Assert.Equal(255, main.mapImages.getPic(2, 0).Opacity);
+                Assert.Equal(100, main.mapImages.getPic(3, 0).Opacity);
+                Assert.Equal(48, main.mapImages.getPic(3, 0).heightOrig);
+                Assert.False(main.mapImages.Modified);
+            }
+        }
+    }
+}
