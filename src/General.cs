@@ -58,6 +58,7 @@ namespace TimeLapse__
                 proc.WaitForExit(5000);
 
            
+              proc.WaitForExit(); // the last lines are handed over before the streams close
               proc.Close();
 
         }
@@ -100,6 +101,7 @@ namespace TimeLapse__
                 proc.WaitForExit(5000);
 
            
+                proc.WaitForExit(); // the last lines are handed over before the streams close
                 proc.Close();
 
         }

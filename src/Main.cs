@@ -13,6 +13,7 @@ namespace TimeLapse__
         public MapImages mapImages = new MapImages();
         public TimePicture preview = new TimePicture(); //the last clicked cell, larger
         private int gridWidth = 10; //frames of a new project
+        private string bit = Environment.Is64BitProcess ? "64" : "32";
         private Panel panelGrid = new Panel();
         private TextBox textLog = new TextBox();
 
@@ -26,6 +27,8 @@ namespace TimeLapse__
             file.DropDownItems.Add("New", null, (sender, e) => newProject());
             file.DropDownItems.Add("Open project...", null, evOpen);
             file.DropDownItems.Add("Save project...", null, evSave);
+            file.DropDownItems.Add("Make video...", null, evMakeVideo);
+            file.DropDownItems.Add("Video to images...", null, evVideoToImages);
             file.DropDownItems.Add("Exit", null, (sender, e) => this.Close());
             ToolStripMenuItem edit = new ToolStripMenuItem("Edit");
             edit.DropDownItems.Add("Add pictures...", null, evAddPictures);
@@ -64,7 +67,8 @@ namespace TimeLapse__
         }
 
         /// <summary>
-        /// appends a line to the log, from any thread
+        /// appends a line to the log, from any thread: from another one it is queued to the window's thread
+        /// without waiting, so that General can wait for ffmpeg's last lines while the window's thread is busy
         /// </summary>
         /// <param name="text">the line, null is ignored</param>
         public void updateText(string text)
@@ -73,7 +77,7 @@ namespace TimeLapse__
                 return;
             if (textLog.InvokeRequired)
             {
-                textLog.Invoke(new Action<string>(updateText), text);
+                textLog.BeginInvoke(new Action<string>(updateText), text);
                 return;
             }
             textLog.AppendText(text + Environment.NewLine);
@@ -287,6 +291,56 @@ namespace TimeLapse__
             drawGrid();
         }
 
+        /// <summary>
+        /// makes one frame in temp/frames of each column that holds a picture, then the video of them
+        /// </summary>
+        public void makeVideo(string framepersecond, string outputfile)
+        {
+            string folder = Path.Combine(General.getRootPath(), "temp", "frames");
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+            Directory.CreateDirectory(folder);
+            int frames = 0;
+            for (int c = 0; c < mapImages.getNumColumns(0); c++)
+            {
+                Bitmap frame = null;
+                Graphics g = null;
+                for (int r = 0; r < mapImages.getNumRow(); r++)
+                {
+                    TimePicture pic = mapImages.getPic(c, r);
+                    if (pic.FileName == null)
+                        continue;
+                    if (frame == null)
+                    {
+                        if (mapImages.FinalWidth == 0 || mapImages.FinalHeight == 0)
+                        {
+                            mapImages.FinalWidth = pic.widthOrig;
+                            mapImages.FinalHeight = pic.heightOrig;
+                        }
+                        frame = new Bitmap((int)mapImages.FinalWidth, (int)mapImages.FinalHeight);
+                        g = Graphics.FromImage(frame);
+                        g.Clear(Color.Black);
+                    }
+                    Bitmap layer = TimePicture.getProportionateBitmapWithOpacity(TimePicture.getBitmapFormFile(pic.FileName), frame.Width, frame.Height, pic.Opacity / 255f);
+                    g.DrawImage(layer, 0, 0, frame.Width, frame.Height);
+                    layer.Dispose();
+                }
+                if (frame != null)
+                {
+                    g.Dispose();
+                    frames++;
+                    TimePicture.SaveJpeg(Path.Combine(folder, frames.ToString("00000") + ".jpg"), frame, 90);
+                    frame.Dispose();
+                }
+            }
+            if (frames == 0)
+            {
+                MessageBox.Show("No cell holds a picture", General.TITLEAPP, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return;
+            }
+            General.makeVideo(bit, Path.Combine(folder, "%05d.jpg"), framepersecond, outputfile, this);
+        }
+
         private void evOpen(object sender, EventArgs e)
         {
             OpenFileDialog dialog = new OpenFileDialog();
@@ -301,6 +355,28 @@ namespace TimeLapse__
             dialog.Filter = "TimeLapse++ project (*.tlp)|*.tlp";
             if (dialog.ShowDialog() == DialogResult.OK)
                 saveProject(dialog.FileName);
+        }
+
+        private void evMakeVideo(object sender, EventArgs e)
+        {
+            string framepersecond = "25";
+            if (InputBox.inputBox(General.TITLEAPP, "Frames per second", ref framepersecond) != DialogResult.OK)
+                return;
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.Filter = "Video (*.mp4)|*.mp4";
+            if (dialog.ShowDialog() == DialogResult.OK)
+                makeVideo(framepersecond, dialog.FileName);
+        }
+
+        private void evVideoToImages(object sender, EventArgs e)
+        {
+            OpenFileDialog dialog = new OpenFileDialog();
+            dialog.Filter = "Videos|*.mp4;*.avi;*.mov;*.mkv|All files|*.*";
+            if (dialog.ShowDialog() != DialogResult.OK)
+                return;
+            FolderBrowserDialog folder = new FolderBrowserDialog();
+            if (folder.ShowDialog() == DialogResult.OK)
+                General.videoToImages(bit, dialog.FileName, Path.Combine(folder.SelectedPath, "%05d.png"), this);
         }
 
         private void evAddPictures(object sender, EventArgs e)

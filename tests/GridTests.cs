@@ -3,35 +3,11 @@ namespace TimeLapse__.Tests
     using System.Drawing;
     using System.IO;
     using System.Linq;
-    using System.Reflection;
-    using System.Windows.Forms;
+        using System.Windows.Forms;
     using Xunit;
 
     public class GridTests
     {
-        internal static string[] makePictures(string folder, params Color[] colors)
-        {
-            Directory.CreateDirectory(folder);
-            string[] files = new string[colors.Length];
-            for (int i = 0; i < colors.Length; i++)
-            {
-                files[i] = Path.Combine(folder, "p" + (i + 1) + ".png");
-                using (Bitmap bmp = new Bitmap(64, 48))
-                {
-                    using (Graphics g = Graphics.FromImage(bmp))
-                        g.Clear(colors[i]);
-                    bmp.Save(files[i]);
-                }
-            }
-            return files;
-        }
-
-        internal static void click(Control control)
-        {
-            typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
-        }
-
         /// <summary>
         /// the grid as one line a layer: the file name of each cell, "-" where empty; checks that Row and Column are the place
         /// </summary>
@@ -51,7 +27,7 @@ namespace TimeLapse__.Tests
             return string.Join(" ", Enumerable.Repeat("-", columns));
         }
 
-        string[] pictures = makePictures(Path.Combine(General.getRootPath(), "pictures"), Color.Red, Color.Green, Color.Blue, Color.Yellow);
+        string[] pictures = Helpers.makePictures("grid_pictures", Color.Red, Color.Green, Color.Blue, Color.Yellow);
 
         [Fact]
         public void ComposeAndEditTheGrid()
@@ -60,15 +36,15 @@ namespace TimeLapse__.Tests
             {
                 Assert.Equal(new[] { empty(10), empty(10), empty(10) }, grid(main));
 
-                click(main.mapImages.getPic(8, 1));
+                Helpers.click(main.mapImages.getPic(8, 1));
                 main.addPictures(pictures);
                 Assert.Equal(new[] { empty(12), empty(8) + " p1 p2 p3 p4", empty(12) }, grid(main));
 
-                click(main.mapImages.getPic(8, 1));
+                Helpers.click(main.mapImages.getPic(8, 1));
                 main.removePicture();
                 Assert.Equal(new[] { empty(11), empty(8) + " p2 p3 p4", empty(11) }, grid(main));
 
-                click(main.mapImages.getPic(8, 1));
+                Helpers.click(main.mapImages.getPic(8, 1));
                 main.duplicatePicture();
                 Assert.Equal(new[] { empty(12), empty(8) + " p2 p2 p3 p4", empty(12) }, grid(main));
 
@@ -90,10 +66,10 @@ namespace TimeLapse__.Tests
             using (Main main = new Main())
             {
                 string[] start = grid(main);
-                click(main.mapImages.getPic(0, 0));
+                Helpers.click(main.mapImages.getPic(0, 0));
                 main.addPictures(pictures.Take(2).ToArray());
                 string[] added = grid(main);
-                click(main.mapImages.getPic(0, 0));
+                Helpers.click(main.mapImages.getPic(0, 0));
                 main.removePicture();
                 string[] removed = grid(main);
 
@@ -113,23 +89,23 @@ namespace TimeLapse__.Tests
         {
             using (Main main = new Main())
             {
-                click(main.mapImages.getPic(0, 0));
+                Helpers.click(main.mapImages.getPic(0, 0));
                 main.addPictures(pictures.Take(1).ToArray());
                 main.undo();
                 main.redo();
 
                 TimePicture restored = main.mapImages.getPic(0, 0);
-                click(restored);
+                Helpers.click(restored);
                 Assert.True(restored.Selected);
                 Assert.Equal(pictures[0], main.preview.FileName);
 
-                click(main.preview);
+                Helpers.click(main.preview);
                 Assert.False(restored.Selected);
                 Assert.Same(restored.origImage, restored.Image);
 
                 TimePicture empty = main.mapImages.getPic(1, 0);
-                click(empty);
-                click(main.preview);
+                Helpers.click(empty);
+                Helpers.click(main.preview);
                 Assert.False(empty.Selected);
                 Assert.Null(empty.Image);
             }
@@ -141,9 +117,9 @@ namespace TimeLapse__.Tests
             string project = Path.Combine(General.getRootPath(), "project.tlp");
             using (Main main = new Main())
             {
-                click(main.mapImages.getPic(2, 0));
+                Helpers.click(main.mapImages.getPic(2, 0));
                 main.addPictures(pictures.Take(2).ToArray());
-                click(main.mapImages.getPic(3, 0));
+                Helpers.click(main.mapImages.getPic(3, 0));
                 main.setOpacity(100);
                 string[] saved = grid(main);
                 main.saveProject(project);

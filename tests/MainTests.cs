@@ -1,9 +1,7 @@
 namespace TimeLapse__.Tests
 {
     using System.IO;
-    using System.Linq;
     using System.Threading;
-    using System.Windows.Forms;
     using Xunit;
 
     public class MainTests
@@ -21,10 +19,8 @@ namespace TimeLapse__.Tests
 
                 Thread worker = new Thread(() => { main.updateText(null); main.updateText("frame= 25"); });
                 worker.Start();
-                TextBox log = main.Controls.OfType<TextBox>().Single();
-                while (worker.IsAlive)
-                    Application.DoEvents();
-                Assert.Contains("frame= 25", log.Text);
+                worker.Join();
+                Helpers.waitForLog(main, "frame= 25");
             }
         }
     }
