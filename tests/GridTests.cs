@@ -3,7 +3,6 @@ namespace TimeLapse__.Tests
     using System.Drawing;
     using System.IO;
     using System.Linq;
-        using System.Windows.Forms;
     using Xunit;
 
     public class GridTests
