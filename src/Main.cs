@@ -97,6 +97,8 @@ namespace TimeLapse__
         public void drawGrid()
         {
             panelGrid.SuspendLayout();
+            Control[] shown = new Control[panelGrid.Controls.Count];
+            panelGrid.Controls.CopyTo(shown, 0);
             panelGrid.Controls.Clear();
             Point origin = panelGrid.AutoScrollPosition;
             for (int r = 0; r < mapImages.getNumRow(); r++)
@@ -117,6 +119,9 @@ namespace TimeLapse__
                 }
             }
             panelGrid.ResumeLayout();
+            foreach (Control control in shown)
+                if (control.Parent == null)
+                    control.Dispose(); //the old labels, and the cells no longer in the grid
             if (preview.Row >= 0 && preview.Row < mapImages.getNumRow() && preview.Column < mapImages.getNumColumns(preview.Row))
                 preview.updateData(mapImages.getPic(preview.Column, preview.Row)); //the cell now at the place last clicked
         }

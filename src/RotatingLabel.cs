@@ -93,6 +93,8 @@ namespace TimeLapse__
         {
             // get the Graphics used to paint the RotatingLabel 
             Graphics g = e.Graphics;
+            if (text == null)
+                return; // nothing to draw
 
             // String Format for the Text 
             StringFormat format = new StringFormat();
@@ -170,7 +172,7 @@ namespace TimeLapse__
                                 (((1.0f - (float)Math.Cos((2 * Math.PI) / text.Length * i + rotationAngle / 180 * Math.PI))) * b),
                                 (((1.0f - (float)Math.Sin((2 * Math.PI) / text.Length * i + rotationAngle / 180 * Math.PI))) * b));
 
-                            g.RotateTransform(-90 + (float)rotationAngle + (360 / text.Length) * i);
+                            g.RotateTransform(-90 + (float)rotationAngle + (360f / text.Length) * i);
                             g.DrawString(text[i].ToString(), this.Font, textBrush, 0, 0);
                             g.ResetTransform();
                         }
@@ -186,7 +188,7 @@ namespace TimeLapse__
 
                             
 
-                            g.RotateTransform(-90 - (float)rotationAngle - (360 / text.Length) * i); 
+                            g.RotateTransform(-90 - (float)rotationAngle - (360f / text.Length) * i); 
                             g.DrawString(text[i].ToString(), this.Font, textBrush, 0, 0);
                             g.ResetTransform();
                         }
@@ -205,6 +207,8 @@ namespace TimeLapse__
                     g.ResetTransform();
                     break;
             }
+            textBrush.Dispose();
+            format.Dispose();
 
 
 

@@ -207,12 +207,14 @@ namespace TimeLapse__
         public void setImage(string filename)
         {
             this.fileName = filename;
-            System.IO.FileStream fs = System.IO.File.OpenRead(filename);
-            Bitmap img = (Bitmap)Bitmap.FromStream(fs);
-            fs.Close();
-            this.widthOrig = img.Width; //back up
-            this.heightOrig = img.Height;//back up
-            this.origImage = getProportionateBitmap(img, this.ClientSize.Width, this.ClientSize.Height);
+            Bitmap img;
+            using (System.IO.FileStream fs = System.IO.File.OpenRead(filename)) // open while the image is drawn
+            {
+                img = (Bitmap)Bitmap.FromStream(fs);
+                this.widthOrig = img.Width; //back up
+                this.heightOrig = img.Height;//back up
+                this.origImage = getProportionateBitmap(img, this.ClientSize.Width, this.ClientSize.Height);
+            }
             this.Image = origImage;
             img.Dispose();
             this.Refresh();
@@ -229,10 +231,9 @@ namespace TimeLapse__
 
         public static Bitmap getBitmapFormFile(string filename)
         {
-            System.IO.FileStream fs = System.IO.File.OpenRead(filename);
-            Bitmap bmp = (Bitmap)Bitmap.FromStream(fs);
-            fs.Close();
-            return bmp;
+            using (System.IO.FileStream fs = System.IO.File.OpenRead(filename))
+            using (Image img = Bitmap.FromStream(fs))
+                return new Bitmap(img); // a copy that does not need the stream
         }       
 
         public void updateData(TimePicture picdata) //used when preview
@@ -260,7 +261,8 @@ namespace TimeLapse__
 
                     if (this.opacity != 255)
                     {
-                        g.DrawString("Opacity " + this.opacity, new Font("Microsoft Sans Serif", 6.75f, FontStyle.Bold), Brushes.Red, new PointF(1, 1));
+                        using (Font font = new Font("Microsoft Sans Serif", 6.75f, FontStyle.Bold))
+                            g.DrawString("Opacity " + this.opacity, font, Brushes.Red, new PointF(1, 1));
                     }
 
                     if (this.finalTop != -1)
@@ -418,6 +420,8 @@ namespace TimeLapse__
             result.FinalWidth=finalWidth;
             result.FinalLeft =finalLeft;
             result.FinalTop =finalTop;
+            result.FinalStrached =finalStrached;
+            result.FinalAngle =finalAngle;
             return result;
         }
 

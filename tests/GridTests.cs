@@ -3,6 +3,8 @@ namespace TimeLapse__.Tests
     using System.Drawing;
     using System.IO;
     using System.Linq;
+    using System.Reflection;
+    using System.Windows.Forms;
     using Xunit;
 
     public class GridTests
@@ -130,6 +132,45 @@ namespace TimeLapse__.Tests
                 Assert.Equal(100, main.mapImages.getPic(3, 0).Opacity);
                 Assert.Equal(48, main.mapImages.getPic(3, 0).heightOrig);
                 Assert.False(main.mapImages.Modified);
+            }
+        }
+
+        static Bitmap paint(RotatingLabel label)
+        {
+            Bitmap bmp = new Bitmap(label.Width, label.Height);
+            using (Graphics g = Graphics.FromImage(bmp))
+                typeof(RotatingLabel).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(label, new object[] { new PaintEventArgs(g, label.ClientRectangle) });
+            return bmp;
+        }
+
+        /// <summary>
+        /// the first of 7 letters, with the circle turned by 6/7, stands and leans as the last one does unturned
+        /// </summary>
+        [Fact]
+        public void ALabelOnACircleTurnsEachLetterAsItsPlace()
+        {
+            foreach (Direction direction in new[] { Direction.Clockwise, Direction.AntiClockwise })
+            {
+                using (RotatingLabel label = new RotatingLabel())
+                {
+                    label.Size = new Size(200, 200);
+                    label.Font = new Font(FontFamily.GenericSansSerif, 30);
+                    label.TextOrientation = TimeLapse__.Orientation.Circle;
+                    label.TextDirection = direction;
+                    paint(label).Dispose(); // no text yet
+                    label.Text = "      W"; // the last of 7 places, at 6 * 360 / 7 degrees
+                    Bitmap last = paint(label);
+                    label.Text = "W      ";
+                    label.RotationAngle = 6 * 360.0 / 7;
+                    Bitmap first = paint(label);
+                    int differ = 0;
+                    for (int x = 0; x < last.Width; x++)
+                        for (int y = 0; y < last.Height; y++)
+                            if (last.GetPixel(x, y) != first.GetPixel(x, y))
+                                differ++;
+                    Assert.Equal(0, differ);
+                }
             }
         }
     }
