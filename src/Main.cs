@@ -326,7 +326,7 @@ namespace TimeLapse__
                         g = Graphics.FromImage(frame);
                         g.Clear(Color.Black);
                     }
-                    Bitmap layer = TimePicture.getProportionateBitmapWithOpacity(TimePicture.getBitmapFormFile(pic.FileName), frame.Width, frame.Height, pic.Opacity / 255f);
+                    Bitmap layer = TimePicture.getProportionateBitmapWithOpacity(TimePicture.getBitmapFromFile(pic.FileName), frame.Width, frame.Height, pic.Opacity / 255f);
                     g.DrawImage(layer, 0, 0, frame.Width, frame.Height);
                     layer.Dispose();
                 }

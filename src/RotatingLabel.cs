@@ -104,7 +104,7 @@ namespace TimeLapse__
             // Brush for the Text
             Brush textBrush = new SolidBrush(this.ForeColor);
 
-            // Caluclation for the Text: 
+            // Calculation for the Text: 
             float lenText = g.MeasureString(text, this.Font).Width;
             float heightText = g.MeasureString(text, this.Font).Height;
 

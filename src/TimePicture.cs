@@ -34,16 +34,16 @@ namespace TimeLapse__
             set { finalLeft = value; }
         }
 
-        public int FinalStrached
+        public int FinalStretched
         {
-            get { return finalStrached; }
-            set { finalStrached = value; }
+            get { return finalStretched; }
+            set { finalStretched = value; }
         }
 
-        public Color Backcoloro
+        public Color BackgroundColor
         {
-            get { return backcoloro; }
-            set { backcoloro = value; }
+            get { return backgroundColor; }
+            set { backgroundColor = value; }
         }
 
         public int Opacity
@@ -52,15 +52,15 @@ namespace TimeLapse__
             set { opacity = value; }
         }
 
-        #region fileds
+        #region fields
         private float finalWidth = -1;
         private float finalHeight = -1;
         private float finalTop = -1;
         private float finalLeft = -1;
-        private int finalStrached = -1;
+        private int finalStretched = -1;
 
         private int opacity = 255;
-        private Color backcoloro = Color.Black;
+        private Color backgroundColor = Color.Black;
 
         private float finalAngle = 0f;
 
@@ -229,7 +229,7 @@ namespace TimeLapse__
             this.Refresh();
         }
 
-        public static Bitmap getBitmapFormFile(string filename)
+        public static Bitmap getBitmapFromFile(string filename)
         {
             using (System.IO.FileStream fs = System.IO.File.OpenRead(filename))
             using (Image img = Bitmap.FromStream(fs))
@@ -248,7 +248,7 @@ namespace TimeLapse__
             this.widthOrig = picdata.widthOrig;
             this.heightOrig = picdata.heightOrig;
             this.opacity = picdata.Opacity;
-            this.backcoloro = picdata.Backcoloro;
+            this.backgroundColor = picdata.BackgroundColor;
             this.finalHeight = picdata.FinalHeight;
             this.finalWidth = picdata.FinalWidth;
             this.finalTop = picdata.FinalTop;
@@ -285,7 +285,7 @@ namespace TimeLapse__
             this.widthOrig = picdata.widthOrig;
             this.heightOrig = picdata.heightOrig;
             this.opacity = picdata.Opacity;
-            this.backcoloro = picdata.Backcoloro;
+            this.backgroundColor = picdata.BackgroundColor;
             this.finalHeight = picdata.FinalHeight;
             this.finalWidth = picdata.FinalWidth;
             this.finalTop = picdata.FinalTop;
@@ -303,7 +303,7 @@ namespace TimeLapse__
             this.widthOrig = 0;
             this.heightOrig = 0;
             this.opacity = 255;
-            this.backcoloro = Color.Black;
+            this.backgroundColor = Color.Black;
             this.finalHeight = -1;
             this.finalWidth = -1; ;
             this.finalTop = -1;
@@ -321,7 +321,7 @@ namespace TimeLapse__
             this.widthOrig = 0;
             this.heightOrig = 0;
             this.opacity = 255;
-            this.backcoloro = Color.Black;
+            this.backgroundColor = Color.Black;
             this.finalHeight = -1;
             this.finalWidth = -1;
             this.finalTop = -1;
@@ -348,7 +348,7 @@ namespace TimeLapse__
             return null;
         }
 
-        public static Rectangle getgetProportionateBitmapSize(int origW, int origH, int destW, int destH)
+        public static Rectangle getProportionateBitmapSize(int origW, int origH, int destW, int destH)
         {
             double q1 = 0, q4 = 0, q2 = 0, q3 = 0;
             int x = destW, y = destH;
@@ -415,12 +415,12 @@ namespace TimeLapse__
             result.widthOrig =widthOrig;
             result.heightOrig =heightOrig;
             result.Opacity =opacity;
-            result.Backcoloro =backcoloro;
+            result.BackgroundColor =backgroundColor;
             result.FinalHeight =finalHeight;
             result.FinalWidth=finalWidth;
             result.FinalLeft =finalLeft;
             result.FinalTop =finalTop;
-            result.FinalStrached =finalStrached;
+            result.FinalStretched =finalStretched;
             result.FinalAngle =finalAngle;
             return result;
         }
@@ -437,12 +437,12 @@ namespace TimeLapse__
             info.AddValue("widthOrig", widthOrig);
             info.AddValue("heightOrig", heightOrig);
             info.AddValue("opacity", opacity);
-            info.AddValue("backcoloro", backcoloro);
+            info.AddValue("backcoloro", backgroundColor);
             info.AddValue("finalHeight", finalHeight);
             info.AddValue("finalWidth", finalWidth);
             info.AddValue("finalLeft", finalLeft);
             info.AddValue("finalTop", finalTop);
-            info.AddValue("finalStrached", finalStrached);
+            info.AddValue("finalStrached", finalStretched);
             info.AddValue("finalAngle", finalAngle);
         }
 
@@ -456,12 +456,12 @@ namespace TimeLapse__
             this.widthOrig = (int)info.GetValue("widthOrig", typeof(int));
             this.heightOrig = (int)info.GetValue("heightOrig", typeof(int));
             this.opacity = (int)info.GetValue("opacity", typeof(int));
-            this.backcoloro = (Color)info.GetValue("backcoloro", typeof(Color));
+            this.backgroundColor = (Color)info.GetValue("backcoloro", typeof(Color));
             this.finalHeight = (float)info.GetValue("finalHeight", typeof(float));
             this.finalWidth = (float)info.GetValue("finalWidth", typeof(float));
             this.finalLeft = (float)info.GetValue("finalLeft", typeof(float));
             this.finalTop = (float)info.GetValue("finalTop", typeof(float));
-            this.finalStrached = (int)info.GetValue("finalStrached", typeof(int));
+            this.finalStretched = (int)info.GetValue("finalStrached", typeof(int));
             this.finalAngle = (float)info.GetValue("finalAngle", typeof(float));
 
             this.Image = origImage;
@@ -496,13 +496,13 @@ namespace TimeLapse__
     public class Row : System.Runtime.Serialization.ISerializable
     {
         public List<TimePicture> cells = new List<TimePicture>();
-        private Color backcoloro = Color.Black;
+        private Color backgroundColor = Color.Black;
         private int opacity = 255;
         private float finalWidth = -1;
         private float finalHeight = -1;
         private float finalTop = -1;
         private float finalLeft = -1;
-        private int finalStrached = -1;
+        private int finalStretched = -1;
         private float finalAngle = 0f;
 
         public int Opacity
@@ -511,10 +511,10 @@ namespace TimeLapse__
             set { opacity = value; }
         }
 
-        public Color Backcoloro
+        public Color BackgroundColor
         {
-            get { return backcoloro; }
-            set { backcoloro = value; }
+            get { return backgroundColor; }
+            set { backgroundColor = value; }
         }
 
         public float FinalWidth
@@ -540,10 +540,10 @@ namespace TimeLapse__
             get { return finalLeft; }
             set { finalLeft = value; }
         }
-        public int FinalStrached
+        public int FinalStretched
         {
-            get { return finalStrached; }
-            set { finalStrached = value; }
+            get { return finalStretched; }
+            set { finalStretched = value; }
         }
 
         public float FinalAngle
@@ -558,26 +558,26 @@ namespace TimeLapse__
         void System.Runtime.Serialization.ISerializable.GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
         {
             info.AddValue("Row", cells);
-            info.AddValue("backcoloro", backcoloro);
+            info.AddValue("backcoloro", backgroundColor);
             info.AddValue("opacity", opacity);
             info.AddValue("finalHeight", finalHeight);
             info.AddValue("finalWidth", finalWidth);
             info.AddValue("finalLeft", finalLeft);
             info.AddValue("finalTop", finalTop);
-            info.AddValue("finalStrached", finalStrached);
+            info.AddValue("finalStrached", finalStretched);
             info.AddValue("finalAngle", finalAngle);
         }
 
         public Row(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext ctxt) //restruct the data
         {
             this.cells = (List<TimePicture>)info.GetValue("Row", typeof(List<TimePicture>));
-            this.backcoloro = (Color)info.GetValue("backcoloro", typeof(Color));
+            this.backgroundColor = (Color)info.GetValue("backcoloro", typeof(Color));
             this.opacity = (int)info.GetValue("opacity", typeof(int));
             this.finalHeight = (float)info.GetValue("finalHeight", typeof(float));
             this.finalWidth = (float)info.GetValue("finalWidth", typeof(float));
             this.finalLeft = (float)info.GetValue("finalLeft", typeof(float));
             this.finalTop = (float)info.GetValue("finalTop", typeof(float));
-            this.finalStrached = (int)info.GetValue("finalStrached", typeof(int));
+            this.finalStretched = (int)info.GetValue("finalStrached", typeof(int));
             this.finalAngle = (float)info.GetValue("finalAngle", typeof(float));
         }
     }
