@@ -198,16 +198,16 @@ namespace TimeLapse__
         {
             if    (mapImages[0].cells.Count - 1 > gridWidth) 
                 {
-                bool allEmpty = false;
+                bool anyFilled = false;
                 for (int r = 0; r < mapImages.Count; r++)
                 {
                     if (mapImages[r].cells[mapImages[0].cells.Count - 1].FileName != null)
                     {
-                        allEmpty = true;
+                        anyFilled = true;
                         break;
                     }
                 }
-                if (!allEmpty)
+                if (!anyFilled)
                 {
                     int size = mapImages[0].cells.Count - 1;
                     for (int r = 0; r < mapImages.Count; r++)
