@@ -305,7 +305,7 @@ namespace TimeLapse__
             this.opacity = 255;
             this.backgroundColor = Color.Black;
             this.finalHeight = -1;
-            this.finalWidth = -1; ;
+            this.finalWidth = -1;
             this.finalTop = -1;
             this.finalLeft = -1;
         }
@@ -354,24 +354,24 @@ namespace TimeLapse__
             int x = destW, y = destH;
             q1 = 100.0 / origW * origH;
             q4 = 100.0 / origH * origW;
-            q2 = destW / (double)(100) * q1;
-            q3 = destH / (double)(100) * q4;
+            q2 = destW / 100.0 * q1;
+            q3 = destH / 100.0 * q4;
             if (q2 > destH)
-                x = (int)(((double)(destH) / (double)(100)) * q4);
+                x = (int)(destH / 100.0 * q4);
             if (q3 > destW)
-                y = (int)(((double)(destW) / (double)(100)) * q1);
-            return new Rectangle(x, y, (int)(((float)(destW) - (float)(x)) / 2), (int)(((float)(destH) - (float)(y)) / 2));
+                y = (int)(destW / 100.0 * q1);
+            return new Rectangle(x, y, (destW - x) / 2, (destH - y) / 2);
 
         }
         public static Bitmap getProportionateBitmap(Bitmap bmp, int tx, int ty)
         {
             int x = tx, y = ty;
-            double q1 = 100.0 / (double)bmp.Width * (double)bmp.Height;
-            double q4 = 100.0 / (double)bmp.Height * (double)bmp.Width;
-            double q2 = (double)tx / 100.0 * q1;
-            double q3 = (double)ty / 100.0 * q4;
-            if (q2 > ty) x = (int)((double)ty / 100.0 * q4);
-            if (q3 > tx) y = (int)((double)tx / 100.0 * q1);
+            double q1 = 100.0 / bmp.Width * bmp.Height;
+            double q4 = 100.0 / bmp.Height * bmp.Width;
+            double q2 = tx / 100.0 * q1;
+            double q3 = ty / 100.0 * q4;
+            if (q2 > ty) x = (int)(ty / 100.0 * q4);
+            if (q3 > tx) y = (int)(tx / 100.0 * q1);
             Bitmap res = new Bitmap(tx, ty);
             Graphics g = Graphics.FromImage(res);
             g.DrawImage(bmp, (tx - x) / 2, (ty - y) / 2, x, y);
@@ -383,12 +383,12 @@ namespace TimeLapse__
         public static Bitmap getProportionateBitmapWithOpacity(Bitmap bmp, int tx, int ty, float imgOpac)
         {
             int x = tx, y = ty;
-            double q1 = 100.0 / (double)bmp.Width * (double)bmp.Height;
-            double q4 = 100.0 / (double)bmp.Height * (double)bmp.Width;
-            double q2 = (double)tx / 100.0 * q1;
-            double q3 = (double)ty / 100.0 * q4;
-            if (q2 > ty) x = (int)((double)ty / 100.0 * q4);
-            if (q3 > tx) y = (int)((double)tx / 100.0 * q1);
+            double q1 = 100.0 / bmp.Width * bmp.Height;
+            double q4 = 100.0 / bmp.Height * bmp.Width;
+            double q2 = tx / 100.0 * q1;
+            double q3 = ty / 100.0 * q4;
+            if (q2 > ty) x = (int)(ty / 100.0 * q4);
+            if (q3 > tx) y = (int)(tx / 100.0 * q1);
             Bitmap res = new Bitmap(tx, ty);
             Graphics g = Graphics.FromImage(res);
             g.CompositingQuality = System.Drawing.Drawing2D.CompositingQuality.HighQuality;
