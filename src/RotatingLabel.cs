@@ -112,15 +112,15 @@ namespace TimeLapse__
 
 
             // Position of the Text:
-            float b = 0;
+            float radius = 0;
             if (this.ClientRectangle.Width < this.ClientRectangle.Height)
             {
                 // if the width less than the height:
-                b = this.ClientRectangle.Width * 0.9f / 2;
+                radius = this.ClientRectangle.Width * 0.9f / 2;
             }
             else
             {
-                b = this.ClientRectangle.Height * 0.9f / 2;
+                radius = this.ClientRectangle.Height * 0.9f / 2;
             }
 
 
@@ -130,16 +130,16 @@ namespace TimeLapse__
 
                 case Orientation.Arc:
 
-                    float F = 2 * lenText / b / text.Length; // front
+                    float letterAngle = 2 * lenText / radius / text.Length; // angle between two letters
                     float m;
 
                     if (textDirection == Direction.Clockwise)
                     {
                         for (int i = 0; i < text.Length; i++)
                         {
-                            m = F * i + (float)rotationAngle / 180 * (float)Math.PI; // angle of the current letter
-                            g.TranslateTransform(b * (1 - (float)Math.Cos(m)), b * (1 - (float)Math.Sin(m)));
-                            g.RotateTransform(-90 + (float)rotationAngle + 180 * F * i / (float)Math.PI);
+                            m = letterAngle * i + (float)rotationAngle / 180 * (float)Math.PI; // angle of the current letter
+                            g.TranslateTransform(radius * (1 - (float)Math.Cos(m)), radius * (1 - (float)Math.Sin(m)));
+                            g.RotateTransform(-90 + (float)rotationAngle + 180 * letterAngle * i / (float)Math.PI);
                             g.DrawString(text[i].ToString(), this.Font, textBrush, 0, 0);
                             g.ResetTransform();
                         }
@@ -149,9 +149,9 @@ namespace TimeLapse__
                     {
                         for (int i = 0; i < text.Length; i++)
                         {
-                            m = F * i + (float)rotationAngle / 180 * (float)Math.PI; // angle of the current letter
-                            g.TranslateTransform(b * (1 - (float)Math.Cos(m)), b * (1 + (float)Math.Sin(m)));
-                            g.RotateTransform(-90 - (float)rotationAngle - 180 * F * i / (float)Math.PI);
+                            m = letterAngle * i + (float)rotationAngle / 180 * (float)Math.PI; // angle of the current letter
+                            g.TranslateTransform(radius * (1 - (float)Math.Cos(m)), radius * (1 + (float)Math.Sin(m)));
+                            g.RotateTransform(-90 - (float)rotationAngle - 180 * letterAngle * i / (float)Math.PI);
                             g.DrawString(text[i].ToString(), this.Font, textBrush, 0, 0);
                             g.ResetTransform();
                         }
@@ -169,8 +169,8 @@ namespace TimeLapse__
                         for (int i = 0; i < text.Length; i++)
                         {
                             g.TranslateTransform(
-                                (((1.0f - (float)Math.Cos((2 * Math.PI) / text.Length * i + rotationAngle / 180 * Math.PI))) * b),
-                                (((1.0f - (float)Math.Sin((2 * Math.PI) / text.Length * i + rotationAngle / 180 * Math.PI))) * b));
+                                (((1.0f - (float)Math.Cos((2 * Math.PI) / text.Length * i + rotationAngle / 180 * Math.PI))) * radius),
+                                (((1.0f - (float)Math.Sin((2 * Math.PI) / text.Length * i + rotationAngle / 180 * Math.PI))) * radius));
 
                             g.RotateTransform(-90 + (float)rotationAngle + (360f / text.Length) * i);
                             g.DrawString(text[i].ToString(), this.Font, textBrush, 0, 0);
@@ -183,8 +183,8 @@ namespace TimeLapse__
                         for (int  i = 0;   i < text.Length;  i++)
                         {
                             g.TranslateTransform(
-                                (((1.0f - (float)Math.Cos((2*Math.PI) / text.Length * i + rotationAngle / 180 * Math.PI))) * b),
-                                (((1.0f + (float)Math.Sin((2 * Math.PI) / text.Length * i + rotationAngle / 180 * Math.PI))) * b) );
+                                (((1.0f - (float)Math.Cos((2*Math.PI) / text.Length * i + rotationAngle / 180 * Math.PI))) * radius),
+                                (((1.0f + (float)Math.Sin((2 * Math.PI) / text.Length * i + rotationAngle / 180 * Math.PI))) * radius) );
 
                             
 
